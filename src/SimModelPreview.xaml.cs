@@ -5,7 +5,7 @@ namespace Plugins.RevisionAspects.Previews.Wpf
 {
     public partial class SimModelPreview : UserControl
     {
-        public SimModelPreview(SimModelPreviewViewModel viewModel)
+        public SimModelPreview(SimModelSimplePreviewModel viewModel)
         {
             // The data context is set before the XAML loads so bindings resolve at once.
             this.DataContext = viewModel;
