@@ -123,7 +123,7 @@ namespace Plugins.RevisionAspects.Previews.Wpf
         public string ModelFilename
         {
             get { return modelFilename; }
-            set { this.Set(ref modelFilename, value); }
+            set { SetAndNotifyChangedProperties(ref modelFilename, value, nameof(ModelFilename), nameof(ModelFilenameWithoutPath), nameof(ModelHasPath)); }
         }
 
         public string ModelFilenameWithoutPath
