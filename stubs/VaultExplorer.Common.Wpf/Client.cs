@@ -253,6 +253,7 @@ namespace DXP
             }
 
             FileIniDataParser parser = new FileIniDataParser();
+            parser.Parser.Configuration.AssigmentSpacer = string.Empty;
             IniData data = parser.ReadFile(GetFileName());
             data.Sections.AddSection("Implementation");
             data["Implementation"]["Description"] = description;
