@@ -12,9 +12,9 @@ namespace Plugins.RevisionAspects.Previews.Wpf.Tests
         private static readonly ResourceManager Resources = new ResourceManager("Plugins.RevisionAspects.Previews.Wpf.Properties.Resources",
                                                                                 typeof(SimModelSimplePreviewModel).Assembly);
 
-        public TestFolder()
+        public TestFolder(string parentPath = null)
         {
-            Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "SimModelTests-" + Guid.NewGuid().ToString("N"));
+            Path = System.IO.Path.Combine(parentPath ?? System.IO.Path.GetTempPath(), "SimModelTests-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path);
         }
 
