@@ -28,13 +28,18 @@ namespace Plugins.RevisionAspects.Previews.Wpf.Tests
 
         public void Dispose()
         {
-            IClientHelper.GetInternalOptions(GlobalVars.Client).WriteBoolean(NewSimModelDialogOption, false);
+            SetOption(false);
+        }
+
+        private static void SetOption(bool value)
+        {
+            IClientHelper.GetInternalOptions(GlobalVars.Client).WriteBoolean(NewSimModelDialogOption, value);
         }
 
         [Fact]
         public void Description_LocalFileWithTheOptionOn_IsSavedToTheFile()
         {
-            IClientHelper.GetInternalOptions(GlobalVars.Client).WriteBoolean(NewSimModelDialogOption, true);
+            SetOption(true);
             using(TestFolder folder = new TestFolder())
             {
                 string filePath = folder.Write("Resistor.SimModel", ResistorModel);
@@ -58,7 +63,7 @@ namespace Plugins.RevisionAspects.Previews.Wpf.Tests
         [InlineData(false, false)]
         public void Description_ReleasedCopyOrOptionOff_IsReadOnlyAndNotSaved(bool optionOn, bool inVaultCache)
         {
-            IClientHelper.GetInternalOptions(GlobalVars.Client).WriteBoolean(NewSimModelDialogOption, optionOn);
+            SetOption(optionOn);
             using(TestFolder folder = new TestFolder(inVaultCache ? EDP.Utils.GetEDMS_VaultFileCache().GetCacheBasePath() : null))
             {
                 string filePath = folder.Write("Resistor.SimModel", ResistorModel);
@@ -75,7 +80,7 @@ namespace Plugins.RevisionAspects.Previews.Wpf.Tests
         [Fact]
         public void LoadingAndClearing_NeverWriteTheFile()
         {
-            IClientHelper.GetInternalOptions(GlobalVars.Client).WriteBoolean(NewSimModelDialogOption, true);
+            SetOption(true);
             using(TestFolder folder = new TestFolder())
             {
                 string filePath = folder.Write("Resistor.SimModel", ResistorModel);
