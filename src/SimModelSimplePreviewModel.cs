@@ -45,7 +45,7 @@ namespace Plugins.RevisionAspects.Previews.Wpf
             "Source"
         };
 
-        private SimModelSimplePreviewModel.GetModelFileTextDelegate getModelFileTextMethod;
+        private GetModelFileTextDelegate getModelFileTextMethod;
 
         private string description;
         private string modelFilename;
@@ -95,10 +95,10 @@ namespace Plugins.RevisionAspects.Previews.Wpf
         {
             // Loads the native support library from the client's system folder; if it is missing,
             // the method delegate stays null and previews show no model text.
-            IntPtr path = WindowsAPI.LoadLibrary(System.IO.Path.Combine(IClientHelper.GetClientAPI(GlobalVars.Client).SpecialFolder_AltiumSystem(), "SimSupport.dll"));
-            getModelFileTextMethod = (SimModelSimplePreviewModel.GetModelFileTextDelegate) WindowsAPI.GetFunctionAddress(path,
-                                                                                                                        "GetModelFileText",
-                                                                                                                        typeof(SimModelSimplePreviewModel.GetModelFileTextDelegate));
+            IntPtr libraryHandle = WindowsAPI.LoadLibrary(System.IO.Path.Combine(IClientHelper.GetClientAPI(GlobalVars.Client).SpecialFolder_AltiumSystem(), "SimSupport.dll"));
+            getModelFileTextMethod = (GetModelFileTextDelegate) WindowsAPI.GetFunctionAddress(libraryHandle,
+                                                                                             "GetModelFileText",
+                                                                                             typeof(GetModelFileTextDelegate));
         }
 
         private void InitOptionFlag()
