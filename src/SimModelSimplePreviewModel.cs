@@ -103,11 +103,11 @@ namespace Plugins.RevisionAspects.Previews.Wpf
 
         private void InitOptionFlag()
         {
-            IInternalOptions client = IClientHelper.GetInternalOptions(GlobalVars.Client);
+            IInternalOptions options = IClientHelper.GetInternalOptions(GlobalVars.Client);
             // The option must both exist and be true; otherwise the description stays read-only
             // after every load.
-            isNewSimModelDialogEnabled = client.OptionExists("Simulation.NewSimModelDialogForServerComponent")
-                                         && client.ReadBoolean("Simulation.NewSimModelDialogForServerComponent");
+            isNewSimModelDialogEnabled = options.OptionExists("Simulation.NewSimModelDialogForServerComponent")
+                                         && options.ReadBoolean("Simulation.NewSimModelDialogForServerComponent");
         }
 
         #endregion
