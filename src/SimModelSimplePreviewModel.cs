@@ -370,8 +370,8 @@ namespace Plugins.RevisionAspects.Previews.Wpf
                 string cachePath = EDP.Utils.GetEDMS_VaultFileCache()?.GetCacheBasePath();
                 // A file outside the vault cache is taken as local and becomes editable; with no
                 // cache path the description stays read-only.
-                bool isReleased = !string.IsNullOrEmpty(cachePath) && !filePath.StartsWith(cachePath, StringComparison.OrdinalIgnoreCase);
-                IsDescriptionReadOnly = !isReleased;
+                bool isLocalFile = !string.IsNullOrEmpty(cachePath) && !filePath.StartsWith(cachePath, StringComparison.OrdinalIgnoreCase);
+                IsDescriptionReadOnly = !isLocalFile;
             }
         }
 
